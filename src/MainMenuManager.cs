@@ -47,6 +47,7 @@ public class MainMenuManager : MonoBehaviour
             QualitySettings.SetQualityLevel(0);
             SaveManager.Instance.state.oneTime = false;
         }
+        SetSliderValues();
     }
 
     void Update()
@@ -59,14 +60,12 @@ public class MainMenuManager : MonoBehaviour
     }
     #endregion
 
-    /// <summary>
-    /// creditsPanel and weaponSelectionPanel are not reset here, so they stay open after switching
-    /// panels.
-    /// </summary>
     public void EnablePanel(GameObject activeMenu) // Pass the menu you want to show
     {
 
         mainMenuPanel.SetActive(false);
+        weaponSelectionPanel.SetActive(false);
+        creditsPanel.SetActive(false);
         mapSelectionPanel.SetActive(false);
         exitPanel.SetActive(false);
         selectionPanel.SetActive(false);

@@ -145,8 +145,6 @@ public class GameManager : MonoBehaviour
             StartCoroutine(ShowHint());
             isRunOneTime = false;
         }
-        // These run every frame. While hitPoints stays below 1, CheckGameOver queues another set
-        // of Invokes each frame.
         CheckGameOver();
         UpdatePlayerHealth();
         CheckGameWin();
@@ -157,14 +155,15 @@ public class GameManager : MonoBehaviour
         if (UnityAdsManager.Instance.isVideoWatched && isRefillVideo)
         {
             UnityAdsManager.Instance.isVideoWatched = false;
+            isRefillVideo = false;
             RefillHealth();
             Time.timeScale = 1;
         }
 
-        // isMulitplyReward is never reset here. Any later watched video pays the multiplier again.
         if (UnityAdsManager.Instance.isVideoWatched && isMulitplyReward)
         {
             UnityAdsManager.Instance.isVideoWatched = false;
+            isMulitplyReward = false;
             MultiplyReward();
             Time.timeScale = 1;
         }
@@ -238,12 +237,11 @@ public class GameManager : MonoBehaviour
     #region GAME CONTROLLER
 
     /// <summary>
-    /// Nothing latches here, so once health drops below 1 the panel, ad and pause are rescheduled
-    /// on every Update.
+    /// isGameOver latches, so the panel, ad and pause are scheduled once.
     /// </summary>
     void CheckGameOver()
     {
-        if (fpsPlayer.hitPoints < 1)
+        if (fpsPlayer.hitPoints < 1 && !isGameOver)
         {
             isGameOver = true;
             // The panel appears at 0.5 s and the ad at 0.8 s, then time freezes at 1 s. Invoke
@@ -325,9 +323,9 @@ public class GameManager : MonoBehaviour
 
     void UpdatePlayerHealth()
     {
-        // The refill offer shows for 2–30 HP. Exactly 1 HP gets neither the offer nor game over.
-        // isVideoCancel suppresses the offer for the rest of the mission.
-        if (fpsPlayer.hitPoints <= 30 && fpsPlayer.hitPoints > 1 && !isVideoCancel)
+        // The refill offer shows for 1–30 HP. isVideoCancel suppresses the offer for the rest of
+        // the mission.
+        if (fpsPlayer.hitPoints <= 30 && fpsPlayer.hitPoints >= 1 && !isVideoCancel)
         {
             // This re-shows the dialog every frame while health is in range, and it pauses the
             // game too.
@@ -360,6 +358,7 @@ public class GameManager : MonoBehaviour
         SaveManager.Instance.state.gold += currentReward;
         SaveManager.Instance.Save();
         currentReward = currentReward * 2;
+        CalculateReward();
     }
 
     /// <summary>
@@ -472,9 +471,6 @@ public class GameManager : MonoBehaviour
 
     IEnumerator LoadAsynchronously(string sceneName)
     {
-        // Loads the current scene synchronously before starting the async load of the target
-        // scene.
-        SceneManager.LoadScene(SceneManager.GetActiveScene().name);
         AsyncOperation operation = SceneManager.LoadSceneAsync(sceneName);
         loadingPanel.SetActive(true);
         while (!operation.isDone)

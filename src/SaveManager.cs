@@ -1,7 +1,8 @@
 using UnityEngine;
 
 /// <summary>
-/// Persistent save holder. It survives scene loads, and each new instance replaces Instance.
+/// Persistent save holder. It survives scene loads, and each new instance replaces Instance and
+/// destroys the old copy.
 /// </summary>
 public class SaveManager : MonoBehaviour
 {
@@ -9,6 +10,10 @@ public class SaveManager : MonoBehaviour
     public SaveState state;
     private void Awake()
     {
+        if (Instance != null)
+        {
+            Destroy(Instance.gameObject);
+        }
         DontDestroyOnLoad(gameObject);
         Instance = this;
         // Load must run in Awake so other scripts' Start can read state.

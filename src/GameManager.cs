@@ -104,7 +104,7 @@ public class GameManager : MonoBehaviour
     public bool isVideoCancel;
     bool isRunOneTime = true;
     public bool isHintButtonPressed = true;
-    int j;
+    int tutorialIndex;
 
     #endregion
     void Awake()
@@ -362,12 +362,12 @@ public class GameManager : MonoBehaviour
     }
 
     /// <summary>
-    /// j counts taps across calls. When j equals the image count the tutorial closes. Any tap after
-    /// that indexes past the array.
+    /// tutorialIndex counts taps across calls. When it equals the image count the tutorial closes.
+    /// Any tap after that indexes past the array.
     /// </summary>
     void NextTutorial()
     {
-        if (j == tutorialImages.Length)
+        if (tutorialIndex == tutorialImages.Length)
         {
             Time.timeScale = 1;
             EnablePanel(gamePlayPanel);
@@ -377,10 +377,10 @@ public class GameManager : MonoBehaviour
             for (int i = 0; i < tutorialImages.Length; i++)
             {
                 tutorialImages[i].SetActive(false);
-                tutorialImages[j].SetActive(true);
+                tutorialImages[tutorialIndex].SetActive(true);
             }
         }
-        j++;
+        tutorialIndex++;
     }
 
     public void ShowShotStatus()

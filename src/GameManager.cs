@@ -269,7 +269,7 @@ public class GameManager : MonoBehaviour
             // Unlocks the next level bit. Clearing level 15 sets bit 16, which UnlockAllLevels
             // never covers.
             var index = SaveManager.Instance.state.currentLevel + 1;
-            if (!SaveManager.Instance.isLevelUnlocked((int)index))
+            if (!SaveManager.Instance.isLevelUnlocked(index))
             {
                 SaveManager.Instance.UnlockLevel(index);
             }

@@ -548,9 +548,9 @@ public class GameManager : MonoBehaviour
         {
             UnityAdsManager.Instance.ShowUnityRewardedVideoAd();
         }
-            // Marks the coming video as a health refill. Update grants it when isVideoWatched
-            // turns true.
-            isRefillVideo = true;
+        // Marks the coming video as a health refill. Update grants it when isVideoWatched
+        // turns true.
+        isRefillVideo = true;
         EnablePanel(gamePlayPanel);
     }
 
